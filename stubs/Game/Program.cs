@@ -16,7 +16,7 @@ static class Program
     {
         Ped player = new Ped("player");
         Ped walker = new Ped("walker") { Position = new Vector3(20f, 10f, 0f) };
-        Ped driver = new Ped("driver") { Position = new Vector3(-30f, 5f, 0f), CurrentVehicle = new Vehicle() };
+        Ped driver = new Ped("driver") { CurrentVehicle = new Vehicle() };
         Game.LocalPlayer = new Player { Character = player };
         World.Peds.AddRange(new[] { player, walker, driver });
         SilenceController script = new SilenceController();

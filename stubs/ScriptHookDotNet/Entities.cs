@@ -52,7 +52,6 @@ namespace GTA
     {
         public readonly string Name;
         public Model(string name) { Name = name; }
-        public override string ToString() { return Name; }
     }
 
     public class AnimationSet
