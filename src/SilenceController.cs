@@ -332,7 +332,7 @@ namespace Silence
                 + "Sniper2: " + SSniper2.ToString() + Environment.NewLine
                 + "Suppressor Visible: " + ShowSilencer.ToString() + Environment.NewLine
                 + "Silenced: " + Silenced.ToString() + Environment.NewLine
-                + "Pulling trigger: " + AboutToShoot(base.Player.Character).ToString()
+                + "Pulling trigger: " + AboutToShoot(Player.Character).ToString()
                 );
             }
             
@@ -386,7 +386,7 @@ namespace Silence
             // While the player is in a firing window with a suppressed weapon and no wanted level,
             // bystanders are muted and the player is ignored. Outside the window this is undone. A
             // wanted level of 1 or more skips the calming step but not the undo.
-            if (AboutToShoot(base.Player.Character))
+            if (AboutToShoot(Player.Character))
             {
                 //Ok - Scan nearby peds to make them ignore the player.
                 if ((UpdateSilenced(plyrwpn)) && (Game.LocalPlayer.WantedLevel < 1))
